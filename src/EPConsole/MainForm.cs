@@ -144,7 +144,7 @@ namespace EPConsole
                     }
                 }
             }
-            catch (ManagementException)
+            catch (Exception)
             {
             }
             #endregion

@@ -1,0 +1,30 @@
+# make test: builds everything (native stand-ins included) and runs every test under Xvfb.
+# make run: starts the serial programmer stand-in, then the program on the current DISPLAY.
+#   STANDIN_ARGS passes options to the stand-in (see README), e.g. make run STANDIN_ARGS="--set 3C".
+NATIVE = $(CURDIR)/build/native
+ENV = MONO_IOMAP=all LD_PRELOAD=$(NATIVE)/libptymodem.so:$(NATIVE)/libwinapi.so LD_LIBRARY_PATH=$(NATIVE)
+EXE = src/bin/Debug/net48/EPConsole.exe
+STANDIN = stubs/SerialStandIn/bin/Debug/net48/SerialStandIn.exe
+STANDIN_PORT = /dev/ttyS90
+STANDIN_ARGS =
+
+.PHONY: native build test run
+
+native:
+	mkdir -p $(NATIVE)
+	gcc -shared -fPIC -O2 -o $(NATIVE)/libptymodem.so stubs/native/ptymodem.c -ldl
+	gcc -shared -fPIC -O2 -o $(NATIVE)/libwinapi.so stubs/native/winapi.c
+	cp $(NATIVE)/libwinapi.so $(NATIVE)/libuser32.dll.so
+	cp $(NATIVE)/libwinapi.so $(NATIVE)/libwinusb.dll.so
+
+build: native
+	dotnet build EPConsole.slnx
+
+test: build
+	$(ENV) xvfb-run -a -s "-screen 0 1280x800x24" dotnet test EPConsole.slnx --no-build
+
+run: build
+	$(ENV) mono $(STANDIN) --port $(STANDIN_PORT) $(STANDIN_ARGS) & sp=$$!; \
+	trap "kill $$sp" EXIT; \
+	while [ ! -e $(STANDIN_PORT) ]; do sleep 0.2; done; \
+	$(ENV) mono $(EXE)

@@ -2256,6 +2256,7 @@ namespace EPConsole
 
                 case 108:
                     // ALT+F8
+                    EnableTx_toolStripButton.Checked = !EnableTx_toolStripButton.Checked;
                     EnableTx_toolStripButton_Click(null, null);
                     break;
 

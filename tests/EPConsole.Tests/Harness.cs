@@ -20,11 +20,13 @@ namespace EPConsole.Tests
 
         static Ui()
         {
+            // The thread must not touch this class's statics before the constructor ends.
             ManualResetEvent ready = new ManualResetEvent(false);
+            Control c = null;
             Thread t = new Thread(() =>
             {
-                _marshal = new Control();
-                _marshal.CreateControl();
+                c = new Control();
+                c.CreateControl();
                 ready.Set();
                 Application.Run();
             });
@@ -32,6 +34,7 @@ namespace EPConsole.Tests
             t.IsBackground = true;
             t.Start();
             ready.WaitOne();
+            _marshal = c;
         }
 
         public static T Run<T>(Func<T> f) { return (T)_marshal.Invoke(f); }

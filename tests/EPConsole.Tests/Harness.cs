@@ -97,7 +97,8 @@ namespace EPConsole.Tests
         {
             FileDialog dlg = Get<FileDialog>(dialogField);
             MethodInfo m = typeof(MainForm).GetMethod(handler, Any);
-            Ui.Post(() => m.Invoke(Form, new object[] { null, EventArgs.Empty }));
+            bool done = false;
+            Ui.Post(() => { m.Invoke(Form, new object[] { null, EventArgs.Empty }); done = true; });
             FieldInfo formField = typeof(CommonDialog).GetField("form", Any);
             Ui.WaitFor(() => ((Form)formField.GetValue(dlg)).Visible, 10000, "the file dialog");
             Ui.Run(() =>
@@ -106,6 +107,7 @@ namespace EPConsole.Tests
                 ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(dlg)).Text = path;
                 typeof(FileDialog).GetMethod("OnClickOpenSaveButton", Any).Invoke(dlg, new object[] { null, EventArgs.Empty });
             });
+            Ui.WaitFor(() => done, 10000, "the handler");
         }
 
         public void Dispose()

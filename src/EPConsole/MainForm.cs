@@ -996,7 +996,7 @@ namespace EPConsole
         {
             if (BackgroundWorker.IsBusy)
             {
-                if ((_op == OPTYPE.PROGVERIFY || _op == OPTYPE.READ || _op == OPTYPE.VERIFY) && portname.Contains(USBNAME))
+                if ((_op == OPTYPE.PROG || _op == OPTYPE.PROGVERIFY || _op == OPTYPE.READ || _op == OPTYPE.VERIFY) && portname.Contains(USBNAME))
                 {
                     if (ifname.Contains(this.USB0InterFaceName) || ifname.Contains(this.USB1InterFaceName))
                     {

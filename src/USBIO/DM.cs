@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace USBIO
 {
@@ -32,15 +33,19 @@ namespace USBIO
             public int dbch_reserved;
         }
 
-        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        [StructLayout(LayoutKind.Sequential)]
         public struct DEV_BROADCAST_DEVICEINTERFACE_1
         {
             public int dbcc_size;
             public int dbcc_devicetype;
             public int dbcc_reserved;
             public Guid dbcc_classguid;
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 255)]
-            public char[] dbcc_name;
+            // 255 UTF-16 chars, marshalled as bytes: Mono reads a char array as UTF-8 whatever
+            // the CharSet, which garbles the name.
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2 * 255)]
+            byte[] name;
+
+            public char[] dbcc_name { get { return Encoding.Unicode.GetChars(name); } }
         }
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]

@@ -20,6 +20,8 @@ namespace EPConsole.Tests
 
         static Ui()
         {
+            // Under Mono the pool grows slowly; BackgroundWorker runs on it.
+            ThreadPool.SetMinThreads(32, 32);
             // The thread must not touch this class's statics before the constructor ends.
             ManualResetEvent ready = new ManualResetEvent(false);
             Control c = null;
@@ -138,7 +140,7 @@ namespace EPConsole.Tests
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
             _p = Process.Start(psi);
-            _p.OutputDataReceived += (s, e) => { if (e.Data != null) Console.WriteLine("stand-in: " + e.Data); };
+            _p.OutputDataReceived += (s, e) => { if (e.Data != null) File.AppendAllText(Path.Combine(Path.GetTempPath(), "standin.log"), DateTime.Now.ToString("HH:mm:ss.fff ") + port + " " + e.Data + "\n"); };
             _p.BeginOutputReadLine();
             Stopwatch sw = Stopwatch.StartNew();
             while (!File.Exists(port) && sw.ElapsedMilliseconds < 15000)
@@ -151,6 +153,7 @@ namespace EPConsole.Tests
             Process.Start("kill", "-TERM " + _p.Id).WaitForExit();
             if (!_p.WaitForExit(5000))
                 _p.Kill();
+            File.Delete(Port);
         }
 
         static string FindRoot()

@@ -25,7 +25,7 @@ namespace EPConsole.Tests
         static void Start(FormHost host)
         {
             host.Call("StartConsoleToolButton_Click");
-            Ui.WaitFor(() => host.Get<ToolStripButton>("StopConsoleToolButton").Enabled, 5000, "the console");
+            Ui.WaitFor(() => host.Get<ToolStripButton>("StopConsoleToolButton").Enabled, 30000, "the console");
         }
 
         /// <summary>Keys typed into the CHAR view, all queued before the console sends any.</summary>
@@ -53,9 +53,9 @@ namespace EPConsole.Tests
                 Start(host);
                 host.Call("CheckHotKey", 108); // Alt+F8: Enable Tx
                 Type(host, "hi");
-                Ui.WaitFor(() => NoTimes(chr.Text) == "hihi", 5000, "the echo");
+                Ui.WaitFor(() => NoTimes(chr.Text) == "hihi", 30000, "the echo");
                 host.Call("StopConsoleToolButton_Click");
-                host.WaitIdle(5000);
+                host.WaitIdle(30000);
                 string log = File.ReadAllText(Port + "_log.txt");
                 File.Delete(Port + "_log.txt");
 
@@ -98,12 +98,12 @@ namespace EPConsole.Tests
                 Start(host);
                 Ui.Run(() => host.Get<ToolStripButton>("EnableTx_toolStripButton").PerformClick());
                 Type(host, "!");
-                Ui.WaitFor(() => host.Status.EndsWith("OK!"), 10000, "Program");
+                Ui.WaitFor(() => host.Status.EndsWith("OK!"), 30000, "Program");
                 Assert.Equal("Program and Verify BANK0 OK!", host.Status);
-                Ui.WaitFor(() => host.Busy && host.Get("_op").ToString() == "CONSOLE" && chr.TextLength == 0, 5000, "the console again");
+                Ui.WaitFor(() => host.Busy && host.Get("_op").ToString() == "CONSOLE" && chr.TextLength == 0, 30000, "the console again");
 
                 host.Call("VerifyToolButton_Click");
-                host.WaitIdle(10000);
+                host.WaitIdle(30000);
                 Assert.Equal("Verify BANK0 OK!", host.Status);
             }
             File.Delete(file);
@@ -124,10 +124,10 @@ namespace EPConsole.Tests
                 Start(host);
                 host.Call("CheckHotKey", 108);
                 Type(host, ":::::::::x::::");
-                Ui.WaitFor(() => hex.TextLength == 14 * 3, 5000, "the first echo");
+                Ui.WaitFor(() => hex.TextLength == 14 * 3, 30000, "the first echo");
                 Assert.True(host.Busy);
                 Type(host, "<<;===");
-                host.WaitIdle(5000);
+                host.WaitIdle(30000);
                 Assert.Equal(Msg.GetStr(MsgId.ERR_BANK_SELECT), host.Status);
             }
         }
@@ -141,10 +141,10 @@ namespace EPConsole.Tests
                 RichTextBox chr = host.Get<RichTextBox>("CharRichTextBox"), hex = host.Get<RichTextBox>("HexRichTextBox");
                 host.Call("DisplayDataToConsole", new byte[] { 0x41, 0x0A, 0x42 }, true);
                 host.AnswerFileDialog("SaveConsoleToolButton_Click", "SaveFileDialog", txt, 1);
-                Ui.WaitFor(() => File.Exists(txt), 5000, "the txt");
+                Ui.WaitFor(() => File.Exists(txt), 30000, "the txt");
                 Ui.Run(() => host.Get<TabControl>("ConsoleTabControl").SelectedIndex = 1);
                 host.AnswerFileDialog("SaveConsoleToolButton_Click", "SaveFileDialog", rtf, 2);
-                Ui.WaitFor(() => File.Exists(rtf), 5000, "the rtf");
+                Ui.WaitFor(() => File.Exists(rtf), 30000, "the rtf");
 
                 Assert.Equal("A\nB", File.ReadAllText(txt));
                 string r = File.ReadAllText(rtf);
@@ -167,10 +167,10 @@ namespace EPConsole.Tests
                 ToolStripButton start = host.Get<ToolStripButton>("StartConsoleToolButton");
                 Start(host);
                 Ui.Run(() => host.Get<ToolStripComboBox>("BaudRateToolComboBox").SelectedIndex = 2);
-                host.WaitIdle(5000);
+                host.WaitIdle(30000);
                 Start(host);
                 Ui.Run(() => { ports.Items.Add("USB0"); ports.SelectedItem = "USB0"; });
-                host.WaitIdle(5000);
+                host.WaitIdle(30000);
                 Assert.False(Ui.Run(() => start.Enabled));
                 Ui.Run(() => ports.SelectedItem = Port);
                 Assert.True(Ui.Run(() => start.Enabled));

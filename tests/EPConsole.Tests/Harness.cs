@@ -120,7 +120,9 @@ namespace EPConsole.Tests
                 Ui.Run(() => ((System.ComponentModel.BackgroundWorker)typeof(MainForm).GetField("BackgroundWorker", Any).GetValue(Form)).CancelAsync());
                 WaitIdle(30000);
             }
-            Ui.Run(() => { Form.Close(); Form.Dispose(); });
+            // Hidden, not destroyed: under Mono a new window may get a destroyed one's X id, and
+            // the worker's Invoke calls then go astray.
+            Ui.Run(() => Form.Hide());
         }
     }
 

@@ -422,6 +422,10 @@ namespace EPConsole
                     if (this._showbank12Panel)
                     {
                         Bank12Panel.Height = _szBank12Panel.Height;
+                        // Mono does not map again a panel that was shrunk to 0 before the window
+                        // was; hiding and showing it does.
+                        Bank12Panel.Hide();
+                        Bank12Panel.Show();
                         ConsolePanel.Location = _ptConsolePanel;
                     }
                     else

@@ -1,7 +1,9 @@
 // Stand-in for the programmer adapter and the target MCU behind it, as RS232FC sees them on a
 // serial port (with --usb: the USB programmer, whose bulk pipes a winusb stand-in carries over the
-// same kind of pty). It makes a pseudo-terminal, links its slave as a serial port name, and answers
-// command sets 3A, 3B, 3D (ICP) or 3C (UART_BB) from a flash image of three 64 KiB banks.
+// same kind of pty; with --bridge: the programmer's USB-to-UART bridge). It makes a pseudo-terminal,
+// links its slave as a serial port name, and answers command sets 3A, 3B, 3D (ICP) or 3C (UART_BB)
+// from a flash image of three 64 KiB banks. While it runs, a file in $TMPDIR/devinterfaces names
+// its device interface, from which the user32 stand-in tells the program of its arrival and removal.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -17,6 +19,8 @@ class Program
     const short POLLIN = 1;
     const int BLOCK = 512;
     const string IfGuid = "{a5dcbf10-6530-11d2-901f-00c04fb951ed}";
+    const string ComGuid = "{86e0d1e0-8089-11d0-9ce4-08003e301f73}";
+    const string BridgeKey = @"SYSTEM\CurrentControlSet\Enum\USB\VID_177A&PID_0003\";
 
     [StructLayout(LayoutKind.Sequential)]
     struct PollFd { public int fd; public short events; public short revents; }
@@ -55,7 +59,7 @@ class Program
     static int Main(string[] args)
     {
         string port = null;
-        bool usb = false;
+        bool usb = false, bridge = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--port") port = args[++i];
@@ -64,10 +68,12 @@ class Program
             else if (args[i] == "--silent") silent = true;
             else if (args[i] == "--loader") startMode = Mode.Loader;
             else if (args[i] == "--usb") usb = true;
+            else if (args[i] == "--bridge") bridge = true;
             else
             {
                 Console.WriteLine("SerialStandIn: programmer adapter + target MCU on a pseudo-terminal.\n" +
-                    "  --port NAME  link name of the pty slave (default /dev/ttyS90, with --usb /dev/ttyS92)\n" +
+                    "  --port NAME  link name of the pty slave (default /dev/ttyS90, with --usb /dev/ttyS92,\n" +
+                    "               with --bridge /dev/usbuart93)\n" +
                     "  --set SET    command set 3A, 3B, 3C or 3D (default 3A)\n" +
                     "  --id ID      MCU id the 3C set reports (default EPF011; one with EPF035 has 3 banks)\n" +
                     "  --silent     the 3C loader announces nothing, so the host times out into UART_BB\n" +
@@ -75,6 +81,8 @@ class Program
                     "               byte; '!' sends it to the loader, which announces the set every 5 ms)\n" +
                     "  --usb        be the USB programmer: register its interface in the registry, serve\n" +
                     "               3C on the pty without announcing, remove the entry on exit\n" +
+                    "  --bridge     be the USB-to-UART bridge: register the port as a bridge instance\n" +
+                    "               in the registry, remove the entry on exit\n" +
                     "A session quiet for 1 s, or 3C UART_BB exit, returns to the starting mode.");
                 return args[i] == "--help" ? 0 : 1;
             }
@@ -86,7 +94,7 @@ class Program
             startMode = Mode.Loader;
         }
         if (port == null)
-            port = usb ? "/dev/ttyS92" : "/dev/ttyS90";
+            port = usb ? "/dev/ttyS92" : bridge ? "/dev/usbuart93" : "/dev/ttyS90";
         for (int b = 0; b < 3; b++)
         {
             flash[b] = new byte[0x10000];
@@ -109,11 +117,24 @@ class Program
             Console.WriteLine("cannot make the pty or link " + port);
             return 1;
         }
-        string key = null;
+        string key = null, inst = Path.GetFileName(port);
         if (usb)
-            key = Register(Path.GetFileName(port));
+            key = Register(inst);
+        else if (bridge)
+        {
+            key = BridgeKey + inst;
+            using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key + @"\Device Parameters"))
+                k.SetValue("PortName", port);
+        }
+        // The interface path as Windows names it: usb and bridge spell vendor and product as the program does.
+        string iface = @"\\?\" + (usb ? @"USB#Vid_177a&Pid_ff00#" + inst + "#" + IfGuid
+            : (bridge ? @"USB#Vid_177a&Pid_0003#" : @"ACPI#PNP0501#") + inst + "#" + ComGuid);
+        string present = Path.Combine(Path.GetTempPath(), "devinterfaces", inst);
+        Directory.CreateDirectory(Path.GetDirectoryName(present));
+        File.WriteAllText(present, iface + "\n");
         Log(port + " -> " + slaveName + ", set " + set.ToString("X2") + (silent ? " silent" : "") +
-            ", " + (startMode == Mode.App ? "application" : "loader") + " mode" + (usb ? ", usb" : ""));
+            ", " + (startMode == Mode.App ? "application" : "loader") + " mode" + (usb ? ", usb" : "") +
+            (bridge ? ", bridge" : "") + ", " + iface);
 
         UnixSignal[] signals = { new UnixSignal(Signum.SIGINT), new UnixSignal(Signum.SIGTERM) };
         Stopwatch clock = Stopwatch.StartNew();
@@ -159,6 +180,7 @@ class Program
         unlink(port);
         if (key != null)
             Registry.LocalMachine.DeleteSubKeyTree(key, false);
+        File.Delete(present);
         Log("exit");
         return 0;
     }

@@ -4,7 +4,7 @@
 #   USB=1 also starts the USB programmer stand-in (port USB0), BRIDGE=1 the USB-to-UART bridge
 #   stand-in (port /dev/usbuart93).
 NATIVE = $(CURDIR)/build/native
-ENV = MONO_IOMAP=all LD_PRELOAD=$(NATIVE)/libptymodem.so:$(NATIVE)/libwinapi.so:$(NATIVE)/libpathcase.so \
+ENV = MONO_IOMAP=all ALSA_CONFIG_PATH=$(CURDIR)/stubs/alsa/asound.conf LD_PRELOAD=$(NATIVE)/libptymodem.so:$(NATIVE)/libwinapi.so:$(NATIVE)/libpathcase.so \
 	LD_LIBRARY_PATH=$(NATIVE)
 EXE = src/bin/Debug/net48/EPConsole.exe
 STANDIN = stubs/SerialStandIn/bin/Debug/net48/SerialStandIn.exe

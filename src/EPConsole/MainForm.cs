@@ -1094,7 +1094,7 @@ namespace EPConsole
                                 BackgroundWorker.CancelAsync();
                                 string[,] newp = new string[ports.GetLength(0) - 1, 2];
                                 int x = 0, y = 0;
-                                for (; x < ports.GetLength(0); x++)
+                                for (; x < nports.GetLength(0); x++)
                                 {
                                     if (nports[x, 0] != portname)
                                     {

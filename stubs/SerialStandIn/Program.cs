@@ -142,8 +142,20 @@ class Program
         byte[] buf = new byte[4096];
         PollFd pfd = new PollFd();
         mode = startMode;
-        while (!signals[0].IsSet && !signals[1].IsSet)
+        long stopAt = -1;
+        while (stopAt < 0 || clock.ElapsedMilliseconds < stopAt)
         {
+            if (stopAt < 0 && (signals[0].IsSet || signals[1].IsSet))
+            {
+                // Gone from the port list and announced as removed first; the pty serves a moment
+                // longer, so the program hears of the removal before its port fails.
+                unlink(port);
+                if (key != null)
+                    Registry.LocalMachine.DeleteSubKeyTree(key, false);
+                File.Delete(present);
+                Log("removed");
+                stopAt = clock.ElapsedMilliseconds + 300;
+            }
             pfd.fd = master;
             pfd.events = POLLIN;
             pfd.revents = 0;
@@ -177,10 +189,6 @@ class Program
             Flush();
         }
 
-        unlink(port);
-        if (key != null)
-            Registry.LocalMachine.DeleteSubKeyTree(key, false);
-        File.Delete(present);
         Log("exit");
         return 0;
     }

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the modem lines and the transmit queue of a real serial port, for use with
+ * Stand-in for the modem lines, the transmit queue and the removal of a real serial port, for use with
  * LD_PRELOAD, so Mono's SerialPort can work a pseudo-terminal.
  * Mono's SerialPort sets DTR and RTS when it opens a port, and Linux answers TIOCMGET/TIOCMSET
  * with ENOTTY on a pseudo-terminal, so the open fails. Where the real ioctl refuses TIOCMGET,
@@ -9,10 +9,14 @@
  * DiscardOutBuffer (tcflush TCOFLUSH) on a pty slave also drops bytes written before it that the
  * other side has not read yet; on Windows those bytes have left the port once Write returns. So
  * on a pty slave TCOFLUSH does nothing (TCIOFLUSH flushes input only).
+ * A read on a pty slave whose master has gone (the stand-in stopped) fails with EIO, as a read on
+ * a port whose device was removed does on Windows; Linux reads 0 from it, and Mono's
+ * SerialPort.Read then returns 0 bytes for ever.
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <errno.h>
+#include <poll.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
 #include <sys/stat.h>
@@ -56,20 +60,42 @@ int ioctl(int fd, unsigned long req, ...)
     return 0;
 }
 
+/* Majors 136 to 143 are the Unix98 pty slaves. */
+static int pty_slave(int fd)
+{
+    struct stat st;
+
+    return fstat(fd, &st) == 0 && S_ISCHR(st.st_mode) && major(st.st_rdev) >= 136 && major(st.st_rdev) <= 143;
+}
+
 int tcflush(int fd, int queue)
 {
     static int (*real_tcflush)(int, int);
-    struct stat st;
 
     if (!real_tcflush)
         real_tcflush = (int (*)(int, int))dlsym(RTLD_NEXT, "tcflush");
-    /* Majors 136 to 143 are the Unix98 pty slaves. */
-    if (queue != TCIFLUSH && fstat(fd, &st) == 0 && S_ISCHR(st.st_mode) &&
-        major(st.st_rdev) >= 136 && major(st.st_rdev) <= 143)
+    if (queue != TCIFLUSH && pty_slave(fd))
     {
         if (queue == TCOFLUSH)
             return 0;
         queue = TCIFLUSH;
     }
     return real_tcflush(fd, queue);
+}
+
+ssize_t read(int fd, void *buf, size_t count)
+{
+    static ssize_t (*real_read)(int, void *, size_t);
+    struct pollfd p = { fd, POLLIN, 0 };
+    ssize_t r;
+
+    if (!real_read)
+        real_read = (ssize_t (*)(int, void *, size_t))dlsym(RTLD_NEXT, "read");
+    r = real_read(fd, buf, count);
+    if (r == 0 && count > 0 && pty_slave(fd) && poll(&p, 1, 0) == 1 && (p.revents & POLLHUP))
+    {
+        errno = EIO;
+        return -1;
+    }
+    return r;
 }

@@ -141,6 +141,8 @@ namespace EPConsole.Tests
             ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(Root, "stubs/SerialStandIn/bin/Debug/net48/SerialStandIn.exe") + " --port " + port + " " + args);
             psi.UseShellExecute = false;
             psi.RedirectStandardOutput = true;
+            // The tests hand the forms device changes themselves, so the stand-in announces elsewhere.
+            psi.EnvironmentVariables["TMPDIR"] = Path.Combine(Path.GetTempPath(), "standins");
             _p = Process.Start(psi);
             _p.OutputDataReceived += (s, e) => { if (e.Data != null) File.AppendAllText(Path.Combine(Path.GetTempPath(), "standin.log"), DateTime.Now.ToString("HH:mm:ss.fff ") + port + " " + e.Data + "\n"); };
             _p.BeginOutputReadLine();

@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -162,6 +164,41 @@ namespace EPConsole.Tests
                 Read(h, Path.Combine(d, name), filter);
                 IFilePaser p = filter == 1 ? new HexFile() : (IFilePaser)new TextFile();
                 Assert.Equal(Image(new HexFile(), hex), Image(p, Path.Combine(d, name)));
+            }
+        }
+
+        /// <summary>The form stays until the worker has stopped and closed its port.</summary>
+        [Fact]
+        public void ClosingWhileTheConsoleOrAProgramRunsCancelsItThenCloses()
+        {
+            using (new StandIn(Port, "--loader --set 3A"))
+            {
+                foreach (string op in new[] { "StartConsoleToolButton_Click", "ProgramToolButton_Click" })
+                {
+                    FormHost h = Open();
+                    string hex = Hex(Path.Combine(d, "a.HEX"), 0x0000, 0xEE00);
+                    Ui.Run(() =>
+                    {
+                        h.Get<TextBox>("Bank0TextBox").Text = hex;
+                        h.Get<CheckBox>("Bank0CheckBox").Checked = true;
+                    });
+                    h.Call(op);
+                    // The console's port, or the one RS232FC holds for the Program.
+                    System.IO.Ports.SerialPort sp = null;
+                    Ui.WaitFor(() =>
+                    {
+                        object fc = h.Get("_fc");
+                        sp = (System.IO.Ports.SerialPort)(fc == null ? h.Get("_sp") : fc.GetType().GetField("_sp", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fc));
+                        return sp != null && sp.IsOpen;
+                    }, 10000, "the port");
+                    Assert.True(Ui.Run(() =>
+                    {
+                        h.Form.Close();
+                        return h.Form.Visible && h.Get<BackgroundWorker>("BackgroundWorker").CancellationPending;
+                    }));
+                    Ui.WaitFor(() => h.Form.IsDisposed, 20000, "the form to close");
+                    Assert.False(sp.IsOpen);
+                }
             }
         }
 

@@ -77,28 +77,27 @@ static int resolve(const char *path, char *out, int create)
     return 1;
 }
 
-int stat(const char *path, struct stat *buf)
+/* Calls f (the real stat or lstat) on path, and again on the path found without regard to case. */
+static int stat_nocase(int (*f)(const char *, struct stat *), const char *path, struct stat *buf)
 {
     char p[PATH_MAX];
-    int r;
+    int r = f(path, buf);
 
-    init();
-    r = real_stat(path, buf);
     if (r != 0 && errno == ENOENT)
-        r = resolve(path, p, 0) ? real_stat(p, buf) : (errno = ENOENT, -1);
+        r = resolve(path, p, 0) ? f(p, buf) : (errno = ENOENT, -1);
     return r;
+}
+
+int stat(const char *path, struct stat *buf)
+{
+    init();
+    return stat_nocase(real_stat, path, buf);
 }
 
 int lstat(const char *path, struct stat *buf)
 {
-    char p[PATH_MAX];
-    int r;
-
     init();
-    r = real_lstat(path, buf);
-    if (r != 0 && errno == ENOENT)
-        r = resolve(path, p, 0) ? real_lstat(p, buf) : (errno = ENOENT, -1);
-    return r;
+    return stat_nocase(real_lstat, path, buf);
 }
 
 int open(const char *path, int flags, ...)

@@ -9,8 +9,8 @@ using Xunit;
 namespace EPConsole.Tests
 {
     /// <summary>
-    /// Nothing here sends WM_HOTKEY or WM_DEVICECHANGE, so the tests hand them to WndProc as
-    /// Windows would.
+    /// The tests hand WM_HOTKEY and WM_DEVICECHANGE to WndProc themselves, as Windows would send
+    /// them; their stand-ins announce nothing to the forms.
     /// </summary>
     public class DeviceTests
     {

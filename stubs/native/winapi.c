@@ -49,7 +49,7 @@ struct device { char file[NAME_MAX + 1]; char path[MAXNAME]; };
 static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static Display *dpy;
 static Atom post;
-static int watch = -1, grab_failed;
+static int watch, grab_failed;
 static char dir[PATH_MAX];
 static struct hotkey hotkeys[64];
 static struct notification notifications[16];
@@ -155,7 +155,7 @@ static void *deliver(void *unused)
         }
         pthread_mutex_unlock(&lock);
         /* The timeout catches events that a registration's round trip has queued. */
-        if (poll(p, watch < 0 ? 1 : 2, 100) > 0 && watch >= 0 && (p[1].revents & POLLIN)) {
+        if (poll(p, 2, 100) > 0 && (p[1].revents & POLLIN)) {
             ssize_t n = read(watch, buf, sizeof buf);
 
             pthread_mutex_lock(&lock);

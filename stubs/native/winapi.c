@@ -2,7 +2,10 @@
  * Stand-in for the parts of Windows that the program calls natively:
  * - user32.dll (found by Mono as libuser32.dll.so): hot keys and device notifications. A
  *   registered hot key is grabbed on the X display's root window (Num and Caps Lock aside), and a
- *   press of it reaches the window as WM_HOTKEY. A device interface is present while a file in
+ *   press of it reaches the window as WM_HOTKEY. The grab freezes the keyboard until that press
+ *   has been taken, then gives it back, so that every later key event, the release of Alt among
+ *   them, goes to Mono as before: Mono's own record of the keys held stays right, as Windows
+ *   leaves the keyboard as it was after a hot key. A device interface is present while a file in
  *   $TMPDIR/devinterfaces (the serial stand-in writes it) holds its path; when one appears or goes,
  *   each window registered for its class gets WM_DEVICECHANGE with a DEV_BROADCAST_DEVICEINTERFACE.
  *   Both messages go into Mono's queue as the ClientMessage that Mono's X11 driver takes for a
@@ -148,6 +151,9 @@ static void *deliver(void *unused)
         pthread_mutex_lock(&lock);
         while (XPending(dpy)) {
             XNextEvent(dpy, &e);
+            /* Gives the keyboard back at once: the keys that follow go where they would have. */
+            if (e.type == KeyPress)
+                XUngrabKeyboard(dpy, CurrentTime);
             for (int i = 0; e.type == KeyPress && i < nhotkeys; i++)
                 if (hotkeys[i].code == e.xkey.keycode &&
                     hotkeys[i].xmods == (e.xkey.state & (ShiftMask | ControlMask | Mod1Mask | Mod4Mask)))
@@ -239,7 +245,7 @@ int RegisterHotKey(void *hwnd, int id, unsigned int modifiers, unsigned int vk)
     grab_failed = 0;
     old = XSetErrorHandler(on_grab_error);
     for (int i = 0; i < 4; i++)
-        XGrabKey(dpy, h.code, h.xmods | lockmasks[i], DefaultRootWindow(dpy), False, GrabModeAsync, GrabModeAsync);
+        XGrabKey(dpy, h.code, h.xmods | lockmasks[i], DefaultRootWindow(dpy), False, GrabModeAsync, GrabModeSync);
     XSync(dpy, False);
     XSetErrorHandler(old);
     if (grab_failed)

@@ -770,9 +770,6 @@ namespace EPConsole
             }
             catch (Exception ex)
             {
-                // Cleared before rethrow; finally only closes a port that is still referenced and
-                // open.
-                _sp = null;
                 throw new Exception(ex.Message);
             }
             finally
@@ -1366,25 +1363,19 @@ namespace EPConsole
 
             public void WriteMsg(string m)
             {
-                _type = ReportType.MESSAGE;
-                _message = m;
-                // One instance is reused for every report, and ReportProgress passes the same
-                // object each time.
-                _bgworker.ReportProgress(-1, this);
+                // Each report is a new object: ProgressChanged reads it later on the UI thread,
+                // after the worker may have reported again.
+                _bgworker.ReportProgress(-1, new ICPReport(_bgworker) { _type = ReportType.MESSAGE, _message = m });
             }
 
             public void WriteErr(string m)
             {
-                _type = ReportType.ERROR;
-                _message = m;
-                _bgworker.ReportProgress(-1, this);
+                _bgworker.ReportProgress(-1, new ICPReport(_bgworker) { _type = ReportType.ERROR, _message = m });
             }
 
             public void WriteMCUID(string m)
             {
-                _type = ReportType.MCUID;
-                _message = m;
-                _bgworker.ReportProgress(-1, this);
+                _bgworker.ReportProgress(-1, new ICPReport(_bgworker) { _type = ReportType.MCUID, _message = m });
             }
 
 
@@ -1510,12 +1501,10 @@ namespace EPConsole
             }
             catch (System.IO.IOException ex)
             {
-                _fc = null;
                 throw new Exception(ex.Message);
             }
             catch (System.InvalidOperationException exp)
             {
-                _fc = null;
                 throw new Exception(exp.Message);
             }
             catch (Exception e)
@@ -1938,12 +1927,10 @@ namespace EPConsole
             }
             catch (System.IO.IOException ex)
             {
-                _fc = null;
                 throw new Exception(ex.Message);
             }
             catch (System.InvalidOperationException exp)
             {
-                _fc = null;
                 throw new Exception(exp.Message);
             }
             catch (Exception e)

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -150,6 +152,22 @@ namespace EPConsole.Tests
             while (!File.Exists(port) && sw.ElapsedMilliseconds < 15000)
                 Thread.Sleep(50);
             Assert.True(File.Exists(port), "stand-in did not make " + port);
+        }
+
+        [DllImport("libc")] static extern int readlink(string path, byte[] buf, int size);
+
+        static string ReadLink(string path)
+        {
+            byte[] b = new byte[256];
+            int n = readlink(path, b, b.Length);
+            return n < 0 ? null : Encoding.ASCII.GetString(b, 0, n);
+        }
+
+        /// <summary>Whether this process still holds a descriptor on the pty that Port links to.</summary>
+        public bool HeldOpen()
+        {
+            string pty = ReadLink(Port);
+            return Array.Exists(Directory.GetFiles("/proc/self/fd"), f => ReadLink(f) == pty);
         }
 
         public void Dispose()

@@ -202,6 +202,54 @@ namespace EPConsole.Tests
             }
         }
 
+        /// <summary>
+        /// A log file, bank file or read-back file that cannot be opened ends the console, Program
+        /// or Read with its error, and the port is closed.
+        /// </summary>
+        [Fact]
+        public void AFileErrorEndsTheRunAndClosesThePort()
+        {
+            string hex = Hex(Path.Combine(d, "a.HEX"), 0x0000);
+            using (StandIn s = new StandIn(Port, "--loader --set 3C"))
+            using (FormHost h = Open())
+            {
+                h.Get<Options>("_option").IsSaveRx = true;
+                foreach (string file in new[] { Port + "_log.txt", hex })
+                {
+                    // Held by another writer, as by an editor.
+                    using (new FileStream(file, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None))
+                        Run(h, file == hex ? "ProgramToolButton_Click" : "StartConsoleToolButton_Click", hex);
+                    Assert.Contains(file, h.Status);
+                    Assert.False(s.HeldOpen(), file);
+                }
+                File.Delete(Port + "_log.txt");
+                h.AnswerFileDialog("ReadToolButton_Click", "SaveFileDialog", "/proc/self/r.bin", 2);
+                h.WaitIdle(20000);
+                Assert.Contains("/proc/self/r.bin", h.Status);
+                Assert.False(s.HeldOpen());
+            }
+        }
+
+        /// <summary>Each report reaches the UI, however late the UI takes them.</summary>
+        [Fact]
+        public void ReportsQueuedWhileTheUiIsBusyKeepTheirOwnText()
+        {
+            using (new StandIn(Port, "--loader --set 3C"))
+            using (FormHost h = Open())
+            {
+                Ui.Run(() =>
+                {
+                    h.Get<TextBox>("Bank0TextBox").Text = Hex(Path.Combine(d, "a.HEX"), 0x0000);
+                    h.Get<CheckBox>("Bank0CheckBox").Checked = true;
+                    h.Call("ProgramToolButton_Click");
+                    System.Threading.Thread.Sleep(3000);
+                });
+                h.WaitIdle(20000);
+                Assert.Contains("OK!", h.Status);
+                Assert.Equal("EPF011", Ui.Run(() => h.Get<ToolStripStatusLabel>("MCUIDStatusBar").Text));
+            }
+        }
+
         [Fact]
         public void CancelStopsALongRead()
         {
